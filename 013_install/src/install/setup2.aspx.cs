@@ -26,7 +26,7 @@ public partial class install_setup2 : System.Web.UI.Page, System.Web.SessionStat
     public void set_xml(string key1, string key2)
     {
         XmlDocument xDoc = new XmlDocument();
-        string fn = HttpContext.Current.Request.PhysicalApplicationPath + "\\web.config";
+        string fn = HttpContext.Current.Request.PhysicalApplicationPath + "web.config";
         string x = "/configuration/appSettings/add[@key='?']";
         xDoc.Load(fn);
 
@@ -124,7 +124,7 @@ public partial class install_setup2 : System.Web.UI.Page, System.Web.SessionStat
                 Response.Redirect("/admin/err.aspx?err=请确认是否存在" + my_b.c_string(TextBox5.Text) + "数据库！&errurl=" + my_b.tihuan("/install/default.aspx", "&", "fzw123") + "");
             }
             //数据库操作
-            if (path == "" || path == "-1")
+            if (path == "" || path == "-1" || path == "2")
             {
                 path = Server.MapPath("msql.txt");
             }
@@ -183,7 +183,7 @@ public partial class install_setup2 : System.Web.UI.Page, System.Web.SessionStat
                 Response.Redirect("/admin/err.aspx?err=请确认是否存在" + my_b.c_string(TextBox5.Text) + "数据库！&errurl=" + my_b.tihuan("/install/default.aspx", "&", "fzw123") + "");
             }
             //数据库操作
-            if (path == "" || path == "-1")
+            if (path == "" || path == "-1" || path == "2")
             {
                 path = Server.MapPath("access.txt");
             }

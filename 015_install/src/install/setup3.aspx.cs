@@ -16,7 +16,7 @@ public partial class install_setup3 : System.Web.UI.Page
     {
         XmlDocument xmldoc = new XmlDocument();
         xmldoc.XmlResolver = null;
-        string strFile = HttpContext.Current.Request.PhysicalApplicationPath + "\\web.config";
+        string strFile = HttpContext.Current.Request.PhysicalApplicationPath + "web.config";
         string sPath = "/configuration/appSettings/add[@key='?']";
 
         xmldoc.Load(strFile);
