@@ -158,5 +158,6 @@ public class admin_auto_table : Page {
     }
 
     protected void Button1_Click1(object sender, EventArgs e) {
+        Response.Redirect("auto_table.aspx?Model_id=" + int.Parse(Request.QueryString["Model_id"].ToString()) + "&u1=" + Server.UrlEncode(my_b.c_string(TextBox1.Text)));
     }
 }

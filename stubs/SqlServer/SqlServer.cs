@@ -204,8 +204,11 @@ class SqlServer
                             string type = r.GetDataTypeName(i) ?? "";
                             byte[] v = Encoding.Unicode.GetBytes(Regex.IsMatch(type, "date|time", RegexOptions.IgnoreCase) ? r.GetString(i) : Convert.ToString(r.GetValue(i), CultureInfo.InvariantCulture));
                             w.Write((long)v.Length);
-                            w.Write(v.Length);
-                            w.Write(v);
+                            if (v.Length > 0)
+                            {
+                                w.Write(v.Length);
+                                w.Write(v);
+                            }
                             w.Write(0);
                         }
                     }

@@ -77,6 +77,7 @@ public partial class search : System.Web.UI.Page
             {
                 my_h.search = set_str(Request.QueryString.ToString());
             }
+            Response.Write(my_h.get_search());
         }
     }
 }

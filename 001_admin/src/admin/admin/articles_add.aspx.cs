@@ -550,7 +550,7 @@ public partial class admin_articles_add : System.Web.UI.Page
                 my_b.del_pic(sd.Rows[i]["Filepath"].ToString() + sd.Rows[i]["id"].ToString() + ".html");//删除html文 件；
                 my_c.genxin("delete from " + ss + " where id=" + sd.Rows[i]["id"].ToString());//删除数据库记录
             }
-            Response.Redirect("err.aspx?err=删除信息成功！马上跳转到信息列表页面！&errurl=" + my_b.tihuan("articles.aspx?classid=" + Request.QueryString["classid"].ToString() + "&Model_id=" + Request.QueryString["Model_id"].ToString() + "", "&", "obranex") + "");
+            Response.Redirect("err.aspx?err=删除信息成功！马上跳转到信息列表页面！&errurl=" + my_b.tihuan("articles.aspx?classid=" + Request.QueryString["classid"].ToString() + "&Model_id=" + Request.QueryString["Model_id"].ToString() + "", "&", "fzw123") + "");
         }
         else
         {
@@ -648,7 +648,7 @@ public partial class admin_articles_add : System.Web.UI.Page
             string online_url = my_c.GetTable("select filepath from " + my_b.get_value("u1", "" + System.Configuration.ConfigurationSettings.AppSettings["Prefix"].ToString() + "Model", "where id=" + qs_id("Model_id").ToString() + "") + " where id=" + qs_id("id").ToString()).Rows[0]["filepath"].ToString();
             my_c.genxin(idc);
             set_html(qs_id("id").ToString(), online_url, qs_id("classid").ToString(), my_b.get_value("u1", "" + System.Configuration.ConfigurationSettings.AppSettings["Prefix"].ToString() + "Model", "where id=" + qs_id("Model_id").ToString() + ""), online_url);
-            Response.Redirect("err.aspx?err=修改信息成功！马上跳转到信息列表页面！&errurl=" + my_b.tihuan("articles.aspx?classid=" + Request.QueryString["classid"].ToString() + "&Model_id=" + Request.QueryString["Model_id"].ToString() + "", "&", "obranex"));
+            Response.Redirect("err.aspx?err=修改信息成功！马上跳转到信息列表页面！&errurl=" + my_b.tihuan("articles.aspx?classid=" + Request.QueryString["classid"].ToString() + "&Model_id=" + Request.QueryString["Model_id"].ToString() + "", "&", "fzw123"));
 
         }
         else
@@ -699,7 +699,7 @@ public partial class admin_articles_add : System.Web.UI.Page
 
              set_html(guding_id, filename, qs_id("classid").ToString(), my_b.get_value("u1", "" + System.Configuration.ConfigurationSettings.AppSettings["Prefix"].ToString() + "Model", "where id=" + qs_id("Model_id").ToString() + ""), filename);//生成文章的HTML文件
 
-            Response.Redirect("err.aspx?err=增加信息成功！马上跳转到信息列表页面！&errurl=" + my_b.tihuan("articles.aspx?classid=" + Request.QueryString["classid"].ToString() + "&Model_id=" + Request.QueryString["Model_id"].ToString() + "", "&", "obranex") + "");
+            Response.Redirect("err.aspx?err=增加信息成功！马上跳转到信息列表页面！&errurl=" + my_b.tihuan("articles.aspx?classid=" + Request.QueryString["classid"].ToString() + "&Model_id=" + Request.QueryString["Model_id"].ToString() + "", "&", "fzw123") + "");
         }
     }
 }
