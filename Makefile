@@ -2,7 +2,6 @@
 BUILD = $(CURDIR)/build
 SITE = $(BUILD)/site
 DB = $(BUILD)/cms.db
-WATCHER ?= disabled
 REFS = -r:System.Web.dll -r:System.Data.dll -r:System.Drawing.dll -r:System.Configuration.dll -r:System.Xml.dll -r:System.Core.dll -r:$(SITE)/bin/Interop.ADOX.dll
 
 all: $(SITE)/bin/cms.dll $(BUILD)/SqlServer.exe
@@ -21,7 +20,7 @@ $(BUILD)/SqlServer.exe: $(wildcard stubs/SqlServer/*.cs)
 
 start: all
 	mono $(BUILD)/SqlServer.exe $(DB) > $(BUILD)/sqlserver.log 2>&1 & echo $$! > $(BUILD)/sqlserver.pid
-	MONO_MANAGED_WATCHER=$(WATCHER) fastcgi-mono-server4 /applications=/:$(SITE) /socket=tcp:127.0.0.1:9000 > $(BUILD)/fastcgi.log 2>&1 & echo $$! > $(BUILD)/fastcgi.pid
+	MONO_MANAGED_WATCHER=disabled fastcgi-mono-server4 /applications=/:$(SITE) /socket=tcp:127.0.0.1:9000 > $(BUILD)/fastcgi.log 2>&1 & echo $$! > $(BUILD)/fastcgi.pid
 	mkdir -p $(BUILD)/nginx
 	nginx -p $(BUILD)/ -c $(CURDIR)/nginx.conf -e $(BUILD)/nginx/error.log
 	for i in $$(seq 60); do curl -sf -o /dev/null http://127.0.0.1:8080/install/default.aspx && break; sleep 1; done

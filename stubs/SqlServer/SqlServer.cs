@@ -240,7 +240,11 @@ class SqlServer
             for (int depth = 0; end < sql.Length; end++)
             {
                 char c = sql[end];
-                if (c == '\'') end = sql.IndexOf('\'', end + 1) < 0 ? sql.Length - 1 : sql.IndexOf('\'', end + 1);
+                if (c == '\'')
+                {
+                    int quote = sql.IndexOf('\'', end + 1);
+                    end = quote < 0 ? sql.Length - 1 : quote;
+                }
                 else if (c == '(') depth++;
                 else if (c == ')' && depth-- == 0) break;
                 else if (c == ';' && depth == 0) break;
