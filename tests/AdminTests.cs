@@ -120,6 +120,7 @@ public class AdminTests
         const string page = "/admin/shangchuan.aspx?editname=TextBox3&Extension=图片";
         b.Get(page);
         Assert.Contains("图片：.jpg|.gif|.png", b.Html);
+        Assert.Contains("enctype=\"multipart/form-data\"", b.Html);
         byte[] picture = Site.Png(20, 10);
         b.SubmitFile("FileUpload1", "logo.png", picture, "Button1", "上传");
         string path = Regex.Match(b.Html, "document.all\\('TextBox3'\\).value='(/upfile/\\d{6}/\\d+\\.png)'").Groups[1].Value;
