@@ -129,9 +129,12 @@ public class my_basic
         string[] s = wh.Split('*');
         return new int[] { int.Parse(s[0]), int.Parse(s[1]) };
     }
-    static void save_pic(string file, int w, int h, string to)
+    static Image load_pic(string file)
     {
-        Image img = Image.FromStream(new MemoryStream(File.ReadAllBytes(file)));
+        return Image.FromStream(new MemoryStream(File.ReadAllBytes(file)));
+    }
+    static void save_pic(Image img, int w, int h, string to)
+    {
         using (Bitmap b = new Bitmap(w, h))
         {
             using (Graphics g = Graphics.FromImage(b))
@@ -141,14 +144,16 @@ public class my_basic
             }
             b.Save(to, img.RawFormat);
         }
-        img.Dispose();
     }
     //生成W*H的缩略图，返回缩略图地址
     public string set_images(string src, string wh)
     {
         int[] s = size_of(wh);
         string thumb = src.Insert(src.LastIndexOf('.'), "_s");
-        save_pic(HttpContext.Current.Server.MapPath(src), s[0], s[1], HttpContext.Current.Server.MapPath(thumb));
+        using (Image img = load_pic(HttpContext.Current.Server.MapPath(src)))
+        {
+            save_pic(img, s[0], s[1], HttpContext.Current.Server.MapPath(thumb));
+        }
         return thumb;
     }
     //把大于W*H的本地图片按比例缩小
@@ -160,15 +165,13 @@ public class my_basic
             try
             {
                 string f = HttpContext.Current.Server.MapPath(m.Groups[1].Value);
-                Size z;
-                using (Image img = Image.FromFile(f))
+                using (Image img = load_pic(f))
                 {
-                    z = img.Size;
-                }
-                double k = Math.Min((double)s[0] / z.Width, (double)s[1] / z.Height);
-                if (k < 1)
-                {
-                    save_pic(f, (int)(z.Width * k), (int)(z.Height * k), f);
+                    double k = Math.Min((double)s[0] / img.Width, (double)s[1] / img.Height);
+                    if (k < 1)
+                    {
+                        save_pic(img, (int)(img.Width * k), (int)(img.Height * k), f);
+                    }
                 }
             }
             catch
