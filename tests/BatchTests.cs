@@ -12,9 +12,15 @@ public class BatchTests
         var b = new Browser().SignIn();
         string picture = Site.PutPicture("photo.png", 350, 420);
         Site.Sql("insert into fzw_pic (u1,Content,PicUrl) values ('图一','<p>a</p><img src=\"" + picture + "\"><img src=\"/x.png\">',''),('图二','<p>没有图片</p>','')");
+        Site.Sql("with recursive n(i) as (select 1 union all select i+1 from n where i<100) insert into fzw_pic (u1,Content,PicUrl) select '批量图'||i,'<img src=\"" + picture + "\">','' from n");
         b.Get("/admin/set_content.aspx");
-        Assert.Contains("0行成功，总2行", b.Html);
-        Assert.Contains("errurl=set_content.aspx?pagefzw123=2".Replace("pagefzw123", "page"), b.Html);
+        Assert.Contains("0行成功，总100行", b.Html);
+        Assert.Contains("errurl=set_content.aspx?page=2", b.Html);
+        b.Get("/admin/set_content.aspx?page=2");
+        Assert.Contains("errurl=set_content.aspx?page=3", b.Html);
+        b.Get("/admin/set_content.aspx?page=3");
+        Assert.DoesNotContain("page=4", b.Html);
+        Assert.Equal("0", Site.Sql("select count(*) from fzw_pic where PicUrl='' and Content like '%<img%'"));
         string thumb = Site.Sql("select PicUrl from fzw_pic where u1='图一'");
         Assert.Equal("/upfile/test/photo_s.png", thumb);
         Assert.Equal((175, 210), Site.PngSize(File.ReadAllBytes(Site.File(thumb))));

@@ -9,13 +9,19 @@ public class FrontTests
 {
     public FrontTests(Installed install) { }
 
+    // the member model with a field whose name ends in y
+    static FrontTests()
+    {
+        Site.Sql("insert into fzw_Field (Model_id,u1,u2,u5,u6,u8,u9,u10) values (2,'city','城市','否','文本框','',4,'否'); alter table fzw_user add city text");
+    }
+
     [Fact]
     public void Members_register_log_in_and_change_details_and_password()
     {
         var b = new Browser("/member.html");
-        b.Post("/execution/aspx.aspx?type=add&t=user", "u1", "会员甲", "u2", "pw1", "u3", "a@b.c");
+        b.Post("/execution/aspx.aspx?type=add&t=user", "u1", "会员甲", "u2", "pw1", "u3", "a@b.c", "city", "北京");
         Assert.Equal("增加信息成功！马上跳转到一级页面！", b.Message);
-        Assert.Equal("会员甲|" + Site.Md5("pw1") + "|a@b.c", Site.Sql("select u1,u2,u3 from fzw_user where u1='会员甲'"));
+        Assert.Equal("会员甲|" + Site.Md5("pw1") + "|a@b.c|北京", Site.Sql("select u1,u2,u3,city from fzw_user where u1='会员甲'"));
         b.Post("/execution/aspx.aspx?type=login&t=user", "u1", "会员甲", "u2", "bad");
         Assert.Equal("会员名或者密码错误，请确认后在次登陆", b.Message);
         Assert.DoesNotContain(b.Cookies.GetAllCookies(), c => c.Name == "user_id");
@@ -25,6 +31,7 @@ public class FrontTests
         b.Post("/execution/aspx.aspx?type=user_edit&t=user", "u3", "new@b.c");
         Assert.Equal("new@b.c", Site.Sql("select u3 from fzw_user where u1='会员甲'"));
         b.Post("/execution/aspx.aspx?type=user_pwd&t=user", "OldPassword", "wrong", "u2", "pw2");
+        Assert.Equal("原密码错误，请确认后再修改！", b.Message);
         Assert.Equal(Site.Md5("pw1"), Site.Sql("select u2 from fzw_user where u1='会员甲'"));
         b.Post("/execution/aspx.aspx?type=user_pwd&t=user", "OldPassword", "pw1", "u2", "pw2");
         Assert.Equal(Site.Md5("pw2"), Site.Sql("select u2 from fzw_user where u1='会员甲'"));
@@ -48,7 +55,7 @@ public class FrontTests
     [Fact]
     public void Search_shows_records_matching_keyword_and_range_in_both_modes()
     {
-        Site.Sql("alter table fzw_article add price int; insert into fzw_article (classid,Filepath,u1,price) values (1,'/html/news/','搜索苹果',70),(1,'/html/news/','搜索香蕉',90),(1,'/html/news/','搜索苹果派',150)");
+        Site.Sql("alter table fzw_article add price int; insert into fzw_article (classid,Filepath,u1,price) values (1,'/html/news/','BETWEEN 朋友',0),(1,'/html/news/','搜索苹果',70),(1,'/html/news/','搜索香蕉',90),(1,'/html/news/','搜索苹果派',150)");
         var b = new Browser();
         b.Get("/search.aspx?t=article&u1=" + Uri.EscapeDataString("搜索苹果"));
         Assert.Equal(new[] { "搜索苹果", "搜索苹果派" }, Found(b.Html));
@@ -56,6 +63,8 @@ public class FrontTests
         Assert.Contains("<a href=\"/html/news/" + id + ".html\">", b.Html);
         b.Get("/search.aspx?t=article&u1=" + Uri.EscapeDataString("搜索") + "&price=" + Uri.EscapeDataString("60-80"));
         Assert.Equal(new[] { "搜索苹果" }, Found(b.Html));
+        b.Get("/search.aspx?t=article&u1=" + Uri.EscapeDataString("BETWEEN 朋友"));
+        Assert.Equal(new[] { "BETWEEN 朋友" }, Found(b.Html));
         string config = Site.File("/upfile/data/web_config.xml"), text = File.ReadAllText(config);
         try
         {

@@ -29,10 +29,21 @@ public class InstallTests
     [Fact]
     public void Install_admin_passwords_that_differ_are_refused()
     {
-        var b = new Browser();
-        b.Get("/install/setup3.aspx");
-        b.Submit("TextBox1", "other", "TextBox2", "a1", "TextBox3", "a2", "ImageButton1.x", "1", "ImageButton1.y", "1");
-        Assert.Contains("两次密码输入不一致", b.Html);
+        Assert.True(install.Mismatch);
         Assert.Equal("0", Site.Sql("select count(*) from fzw_admin where u1='other'"));
+    }
+
+    [Fact]
+    public void Install_steps_posted_again_after_install_are_refused()
+    {
+        var b = new Browser { Url = "/install/setup2.aspx", Html = install.Step2Page };
+        b.SubmitFile("FileUpload1", "", new byte[0], "TextBox1", "另一个网站", "TextBox2", Browser.Base + "/", "RadioButtonList1", "SQL 2000", "TextBox3", "",
+            "TextBox4", "127.0.0.1", "TextBox5", "fzw", "TextBox6", "sa", "TextBox7", "sa", "TextBox8", "fzw_", "ImageButton1.x", "3", "ImageButton1.y", "4");
+        Assert.StartsWith("你已经安装过本系统", b.Message);
+        Assert.Contains("<add key=\"gs_name\" value=\"测试网站\" />", File.ReadAllText(Site.File("web.config")));
+        b = new Browser { Url = "/install/setup3.aspx", Html = install.Step3Page };
+        b.Submit("TextBox1", "intruder", "TextBox2", "x1", "TextBox3", "x1", "ImageButton1.x", "1", "ImageButton1.y", "1");
+        Assert.StartsWith("你已经安装过本系统", b.Message);
+        Assert.Equal("0", Site.Sql("select count(*) from fzw_admin where u1='intruder'"));
     }
 }

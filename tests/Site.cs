@@ -155,7 +155,8 @@ public static class Site
 public class Installed
 {
     public bool DisabledAtFirst, EnabledAfterTick;
-    public string Step2Url, Step3Url, Message;
+    public bool Mismatch;
+    public string Step2Url, Step3Url, Message, Step2Page, Step3Page;
 
     public Installed()
     {
@@ -166,9 +167,13 @@ public class Installed
         EnabledAfterTick = b.Html.Contains("name=\"ImageButton1\"") && !Regex.IsMatch(b.Html, "<input type=\"image\" name=\"ImageButton1\"[^>]*aspNetDisabled");
         b.Submit("CheckBox1", "on", "ImageButton1.x", "3", "ImageButton1.y", "4");
         Step2Url = b.Url;
+        Step2Page = b.Html;
         b.SubmitFile("FileUpload1", "", new byte[0], "TextBox1", "测试网站", "TextBox2", Browser.Base + "/", "RadioButtonList1", "SQL 2000", "TextBox3", "",
             "TextBox4", "127.0.0.1", "TextBox5", "fzw", "TextBox6", "sa", "TextBox7", "sa", "TextBox8", "fzw_", "ImageButton1.x", "3", "ImageButton1.y", "4");
         Step3Url = b.Url;
+        Step3Page = b.Html;
+        b.Submit("TextBox1", "other", "TextBox2", "a1", "TextBox3", "a2", "ImageButton1.x", "1", "ImageButton1.y", "1");
+        Mismatch = b.Html.Contains("两次密码输入不一致");
         b.Submit("TextBox1", "admin", "TextBox2", Site.Password, "TextBox3", Site.Password, "ImageButton1.x", "3", "ImageButton1.y", "4");
         Message = b.Message;
     }

@@ -121,10 +121,10 @@ public class admin_auto_table : Page {
         dt = my_c.GetTable("select * from " + prefix + "Field where Model_id=" + modelId + " and U10='是'");
         for (i = 0; i < dt.Rows.Count; i++) {
             string condition = dt.Rows[i]["u1"].ToString() + " like '%" + keywordSql + "%'";
-            if (where == "") {
+            if (where == "id>0") {
                 where = condition;
             } else {
-                where += " and " + condition;
+                where += " or " + condition;
             }
         }
 
@@ -142,7 +142,7 @@ public class admin_auto_table : Page {
                 if (field["u6"].ToString() == "文本框") {
                     align = " text-align:left";
                 }
-                string value = record[field["u1"].ToString()].ToString().Replace("$我是分隔符$", "|");
+                string value = System.Web.HttpUtility.HtmlEncode(record[field["u1"].ToString()].ToString().Replace("$我是分隔符$", "|"));
                 if (i + 1 == dt2.Rows.Count) {
                     html += "<td  style='width:" + field["u11"].ToString() + "'><div style=' " + align + "'>" + value + "</div></td>"
                         + "<td><div><a href='auto_table_add.aspx?Model_id=" + modelId + "&type=edit&id=" + id + "'>修改</a> | "

@@ -172,7 +172,12 @@ public partial class Execution : System.Web.UI.Page
                     query_sql += "," + my_field.Rows[i]["u1"].ToString() + "=" + this.get_kj(my_field.Rows[i]["u6"].ToString(), my_field.Rows[i]["u1"].ToString()) + "";
                 }
             }
-            query_sql += " where u1='" + my_b.k_cookie("user_id").Replace("'", "''") + "' and u2='" + my_b.md5(my_b.c_string(Request["OldPassword"].ToString())) + "'";
+            string where_sql = " where u1='" + my_b.k_cookie("user_id").Replace("'", "''") + "' and u2='" + my_b.md5(my_b.c_string(Request["OldPassword"].ToString())) + "'";
+            if (my_b.get_count(table_name, where_sql) == 0)
+            {
+                Response.Redirect("/err.aspx?err=原密码错误，请确认后再修改！&errurl=" + my_b.tihuan(Request.UrlReferrer.ToString(), "&", "fzw123") + ""); //提示页面 错误页面
+            }
+            query_sql += where_sql;
             my_c.genxin(query_sql);//提交数据;
             string tip_string = "修改信息成功！马上跳转到一级页面！";
             try
@@ -252,7 +257,7 @@ public partial class Execution : System.Web.UI.Page
         for (int i = 0; i < query.Length; i++)
         {
             //排除不需要的sql语句 排除的图片x=axxx&y=axxx 和非数据库字段
-            if (query[i].ToString().IndexOf("y=") == -1 && query[i].ToString().IndexOf("x=") == -1)
+            if (!System.Text.RegularExpressions.Regex.IsMatch(query[i].ToString(), "^([^=]*\\.)?[xy]="))
             {
                 string[] my_new_sql = query[i].ToString().Split('=');//分析等号和等号之前的值为字段名
                 if (HttpUtility.UrlDecode(my_new_sql[1]) != "")
@@ -278,7 +283,7 @@ public partial class Execution : System.Web.UI.Page
         }
         if (type == "数字")
         {
-            return "" + my_b.c_string(Request.Form[id].ToString()) + "";
+            return "'" + my_b.c_string(Request.Form[id].ToString()) + "'";
         }
         if (type == "密码框")
         {

@@ -190,7 +190,12 @@ public class my_basic
             {
                 try
                 {
-                    string path = new_file(Path.GetExtension(new Uri(src).AbsolutePath));
+                    string ext = Path.GetExtension(new Uri(src).AbsolutePath).ToLower();
+                    if (ext == "" || ("|" + my_c.read_xml("/upfile/data/web_config.xml", "web_config").Rows[0]["u6"].ToString().ToLower() + "|").IndexOf("|" + ext + "|") == -1)
+                    {
+                        continue;
+                    }
+                    string path = new_file(ext);
                     new WebClient().DownloadFile(src, HttpContext.Current.Server.MapPath(path));
                     html = html.Replace(src, path);
                 }

@@ -4,6 +4,7 @@ using System.Configuration;
 using System.Web;
 using System.IO;
 using System.Text;
+using System.Text.RegularExpressions;
 
 /// <summary>
 /// 生成静态页面和模板页面
@@ -37,7 +38,7 @@ public class my_html
         foreach (string s in search.Split('&'))
         {
             int i = s.IndexOf('=');
-            if (i < 1)
+            if (i < 1 || !Regex.IsMatch(s.Substring(0, i), "^\\w+$"))
             {
                 continue;
             }
@@ -47,7 +48,7 @@ public class my_html
             {
                 table = value;
             }
-            else if (value.StartsWith("BETWEEN "))
+            else if (Regex.IsMatch(value, "^BETWEEN \\d+ and \\d+$"))
             {
                 where += " and " + name + " " + value;
             }
@@ -56,12 +57,14 @@ public class my_html
                 where += " and " + name + " like '%" + value.Replace("'", "''") + "%'";
             }
         }
+        //只查模型的数据表
+        table = my_c.GetTable("select u1 from " + ConfigurationSettings.AppSettings["Prefix"].ToString() + "Model where u1='" + (ConfigurationSettings.AppSettings["Prefix"].ToString() + table).Replace("'", "''") + "'").Rows[0][0].ToString();
         string html = File.ReadAllText(HttpContext.Current.Server.MapPath("/template/" + ConfigurationSettings.AppSettings["template"].ToString() + "/search.html"), Encoding.UTF8);
         int a = html.IndexOf("{fzw:list}");
         int b = html.IndexOf("{/fzw:list}");
         string item = html.Substring(a + 10, b - a - 10);
         StringBuilder list = new StringBuilder();
-        foreach (DataRow row in my_c.GetTable("select * from " + ConfigurationSettings.AppSettings["Prefix"].ToString() + table + " where " + where + " order by id desc").Rows)
+        foreach (DataRow row in my_c.GetTable("select * from " + table + " where " + where + " order by id desc").Rows)
         {
             list.Append(set_tag(item, row));
         }

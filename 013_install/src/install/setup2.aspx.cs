@@ -84,10 +84,10 @@ public partial class install_setup2 : System.Web.UI.Page, System.Web.SessionStat
         if (!this.Page.IsPostBack)
         {
             Directory.CreateDirectory(HttpContext.Current.Request.PhysicalApplicationPath + "template/");
-            if (System.Configuration.ConfigurationSettings.AppSettings["install"].ToString() != "0")
-            {
-                Response.Redirect("/admin/err.aspx?err=你已经安装过本系统，要重新安装请手动装修根目录下Web.config中install的值设为0！&errurl=" + my_b.tihuan("/admin/login.aspx", "&", "fzw123") + "");
-            }
+        }
+        if (System.Configuration.ConfigurationSettings.AppSettings["install"].ToString() != "0")
+        {
+            Response.Redirect("/admin/err.aspx?err=你已经安装过本系统，要重新安装请手动装修根目录下Web.config中install的值设为0！&errurl=" + my_b.tihuan("/admin/login.aspx", "&", "fzw123") + "");
         }
     }
     protected void ImageButton1_Click1(object sender, ImageClickEventArgs e)

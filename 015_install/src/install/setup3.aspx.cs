@@ -28,7 +28,10 @@ public partial class install_setup3 : System.Web.UI.Page
     }
     protected void Page_Load(object sender, EventArgs e)
     {
-
+        if (System.Configuration.ConfigurationSettings.AppSettings["install"].ToString() != "0")
+        {
+            Response.Redirect("/admin/err.aspx?err=你已经安装过本系统，要重新安装请手动装修根目录下Web.config中install的值设为0！&errurl=" + my_b.tihuan("/admin/login.aspx", "&", "fzw123") + "");
+        }
     }
     protected void ImageButton1_Click1(object sender, ImageClickEventArgs e)
     {

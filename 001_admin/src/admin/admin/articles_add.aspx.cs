@@ -21,7 +21,7 @@ public partial class admin_articles_add : System.Web.UI.Page
     my_basic my_b = new my_basic();
     my_conn my_c = new my_conn();
     string type = "";
-    static DataTable Model_dt = new DataTable();
+    DataTable Model_dt = new DataTable();
 
     my_html my_h = new my_html();
     string pic_m = "";
@@ -433,7 +433,7 @@ public partial class admin_articles_add : System.Web.UI.Page
         {
             TextBox txt = new TextBox();
             txt = (TextBox)c.FindControl(id);
-            return my_b.c_string(txt.Text.ToString());
+            return "'" + my_b.c_string(txt.Text.ToString()) + "'";
            
         }
         else if (type == "多选按钮组")
