@@ -87,6 +87,11 @@ public class my_basic
         Directory.CreateDirectory(HttpContext.Current.Server.MapPath(dir));
         return dir + DateTime.Now.ToString("yyyyMMddHHmmssfff") + rnd.Next(1000, 9999) + ext;
     }
+    //扩展名是否在类型列表（如 .jpg|.gif）中
+    static bool is_kind(string ext, string kinds)
+    {
+        return ext != "" && ("|" + kinds.ToLower() + "|").IndexOf("|" + ext + "|") > -1;
+    }
     //上传文件：返回路径，1为类型不正确，2为没有文件
     public string shangchuang(FileUpload f, string kinds)
     {
@@ -95,7 +100,7 @@ public class my_basic
             return "2";
         }
         string ext = Path.GetExtension(f.FileName).ToLower();
-        if (ext == "" || ("|" + kinds.ToLower() + "|").IndexOf("|" + ext + "|") == -1)
+        if (!is_kind(ext, kinds))
         {
             return "1";
         }
@@ -183,6 +188,7 @@ public class my_basic
     //远程图片保存到本地
     public string Download_pic(string html)
     {
+        string kinds = my_c.read_xml("/upfile/data/web_config.xml", "web_config").Rows[0]["u6"].ToString();
         foreach (Match m in Regex.Matches(html, img_src, RegexOptions.IgnoreCase))
         {
             string src = m.Groups[1].Value;
@@ -191,7 +197,7 @@ public class my_basic
                 try
                 {
                     string ext = Path.GetExtension(new Uri(src).AbsolutePath).ToLower();
-                    if (ext == "" || ("|" + my_c.read_xml("/upfile/data/web_config.xml", "web_config").Rows[0]["u6"].ToString().ToLower() + "|").IndexOf("|" + ext + "|") == -1)
+                    if (!is_kind(ext, kinds))
                     {
                         continue;
                     }
