@@ -11,7 +11,7 @@ $(SITE)/bin/Interop.ADOX.dll: $(wildcard stubs/ADOX/*.cs)
 	mkdir -p $(SITE)/bin
 	mcs -target:library -out:$@ $^
 
-$(SITE)/bin/cms.dll: $(shell find 0* host -name '*.cs') $(SITE)/bin/Interop.ADOX.dll
+$(SITE)/bin/cms.dll: $(shell find src host -name '*.cs') $(SITE)/bin/Interop.ADOX.dll
 	mcs -target:library -nowarn:618,612,169,414,219,168 -out:$@ $(REFS) $(filter %.cs,$^)
 
 $(BUILD)/SqlServer.exe: $(wildcard stubs/SqlServer/*.cs)
