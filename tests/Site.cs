@@ -151,7 +151,7 @@ public static class Site
     }
 }
 
-// Installs the site once through its three install pages (J1–J3), as a new user would.
+// Installs the site once through its three install pages, as a new user would.
 public class Installed
 {
     public bool DisabledAtFirst, EnabledAfterTick;
