@@ -30,14 +30,13 @@ public partial class admin_Comments_Table_add : System.Web.UI.Page
             }
             else if (type == "edit")
             {
-                DataTable dt = new DataTable();
-                dt = my_c.GetTable("select * from " + ConfigurationSettings.AppSettings["Prefix"].ToString() + "Comment where id=" + SafeId(Request.QueryString["id"].ToString()) + "");
+                DataTable dt = my_c.GetTable("select * from " + ConfigurationSettings.AppSettings["Prefix"].ToString() + "Comment where id=" + SafeId(Request.QueryString["id"].ToString()) + "");
                 TextBox1.Text = dt.Rows[0]["u3"].ToString();
                 TextBox2.Text = dt.Rows[0]["u2"].ToString();
                 TextBox3.Text = dt.Rows[0]["dtime"].ToString();
                 TextBox4.Text = dt.Rows[0]["u9"].ToString();
                 TextBox5.Text = dt.Rows[0]["admin_time"].ToString();
-                if (dt.Rows[0]["admin_time"].ToString() == "") { DateTime sj = DateTime.Now; TextBox5.Text = sj.ToString(); }
+                if (dt.Rows[0]["admin_time"].ToString() == "") { TextBox5.Text = DateTime.Now.ToString(); }
             }
             else if (type == "sh")
             {

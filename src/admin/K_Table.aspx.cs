@@ -8,7 +8,7 @@ public class admin_K_Table : System.Web.UI.Page, System.Web.SessionState.IRequir
     protected System.Web.UI.HtmlControls.HtmlForm form1;
     protected System.Web.Profile.DefaultProfile Profile {
         get {
-            return (System.Web.Profile.DefaultProfile)(object)this.Context.Profile;
+            return (System.Web.Profile.DefaultProfile)this.Context.Profile;
         }
     }
     protected System.Web.HttpApplication ApplicationInstance {
@@ -36,7 +36,7 @@ public class admin_K_Table : System.Web.UI.Page, System.Web.SessionState.IRequir
                 key = Request.QueryString["key"].ToString();
             } catch {
             }
-            my_b.page_list(string.Concat("", System.Configuration.ConfigurationSettings.AppSettings["Prefix"].ToString(), "key"), a, "*", "order by id desc", 40, int.Parse(b), Repeater1, "K_Table.aspx?kw=" + Server.UrlEncode(kw) + "&page=$page$", Literal1);
+            my_b.page_list(System.Configuration.ConfigurationSettings.AppSettings["Prefix"].ToString() + "key", a, "*", "order by id desc", 40, int.Parse(b), Repeater1, "K_Table.aspx?kw=" + Server.UrlEncode(kw) + "&page=$page$", Literal1);
         }
     }
     protected void Button1_Click(object sender, System.EventArgs e) {
@@ -44,11 +44,9 @@ public class admin_K_Table : System.Web.UI.Page, System.Web.SessionState.IRequir
             Response.Redirect("K_Table.aspx");
             return;
         }
-        Response.Redirect(string.Concat("K_Table.aspx?kw=", Server.UrlEncode(my_b.c_string(TextBox1.Text)), ""));
+        Response.Redirect("K_Table.aspx?kw=" + Server.UrlEncode(my_b.c_string(TextBox1.Text)));
     }
     private my_basic my_b = new my_basic();
     private my_conn my_c = new my_conn();
     public string key = "";
-    public admin_K_Table() {
-    }
 }

@@ -24,7 +24,6 @@ public partial class admin_articles_add : System.Web.UI.Page
     DataTable Model_dt = new DataTable();
 
     my_html my_h = new my_html();
-    string pic_m = "";
 
     //只保留数字和逗号，防止拼入SQL
     private string qs_id(string key)
@@ -67,8 +66,7 @@ public partial class admin_articles_add : System.Web.UI.Page
     {
         if(txt_value=="当前时间")
         {
-            DateTime Today = DateTime.Now;
-            txt_value = Today.ToString();
+            txt_value = DateTime.Now.ToString();
         }
         if (type == "文本框" || type == "标签")
         {
@@ -379,8 +377,7 @@ public partial class admin_articles_add : System.Web.UI.Page
     {
         if (type == "文本框" || type == "文本域" || type == "标签" || type == "时间框")
         {
-            TextBox txt = new TextBox();
-            txt = (TextBox)form1.FindControl(id);
+            TextBox txt = (TextBox)form1.FindControl(id);
             try
             {
                 type = Request.QueryString["type"].ToString();
@@ -392,8 +389,7 @@ public partial class admin_articles_add : System.Web.UI.Page
         }
         else if (type == "文件框" || type == "缩略图" || type == "密码框" || type == "相关选择")
         {
-            TextBox txt = new TextBox();
-            txt = (TextBox)form1.FindControl(id);
+            TextBox txt = (TextBox)form1.FindControl(id);
             try
             {
                 type = Request.QueryString["type"].ToString();
@@ -414,8 +410,7 @@ public partial class admin_articles_add : System.Web.UI.Page
         else if (type == "编辑器")
         {
             string picc_m= my_c.GetTable("select * from " + ConfigurationSettings.AppSettings["Prefix"].ToString() + "sort where id=" + qs_id("classid") + "").Rows[0]["u10"].ToString();
-            TextBox txt = new TextBox();
-            txt = (TextBox)form1.FindControl(id);
+            TextBox txt = (TextBox)form1.FindControl(id);
             string t=my_b.c_string(txt.Text.ToString());//得到html编辑器的代码；
             if (Label1.Text.IndexOf("远程抓图") > -1)
             {
@@ -431,15 +426,13 @@ public partial class admin_articles_add : System.Web.UI.Page
 
         else if (type == "数字")
         {
-            TextBox txt = new TextBox();
-            txt = (TextBox)c.FindControl(id);
+            TextBox txt = (TextBox)c.FindControl(id);
             return "'" + my_b.c_string(txt.Text.ToString()) + "'";
            
         }
         else if (type == "多选按钮组")
         {
-            CheckBoxList r = new CheckBoxList();
-            r = (CheckBoxList)c.FindControl(id);
+            CheckBoxList r = (CheckBoxList)c.FindControl(id);
             string sort_name = "";
             for (int w = 0; w < r.Items.Count; w++)
             {
@@ -461,8 +454,7 @@ public partial class admin_articles_add : System.Web.UI.Page
         {
             try
             {
-                RadioButtonList r = new RadioButtonList();
-                r = (RadioButtonList)c.FindControl(id);
+                RadioButtonList r = (RadioButtonList)c.FindControl(id);
                 return "'" + r.SelectedItem.Value + "'";
             }
             catch
@@ -472,8 +464,7 @@ public partial class admin_articles_add : System.Web.UI.Page
         }
         else if (type == "下拉框")
         {
-            DropDownList d = new DropDownList();
-            d = (DropDownList)c.FindControl(id);
+            DropDownList d = (DropDownList)c.FindControl(id);
             return "'" + d.SelectedItem.Value + "'";
         }
         else
@@ -580,8 +571,7 @@ public partial class admin_articles_add : System.Web.UI.Page
                 }
             }
         }
-        Button ss2 = new Button();
-        ss2 = (Button)form1.FindControl("tqtp");
+        Button ss2 = (Button)form1.FindControl("tqtp");
         try
         {
             ss2.Command += new CommandEventHandler(On_Button);
@@ -593,15 +583,13 @@ public partial class admin_articles_add : System.Web.UI.Page
     }
      protected void On_Button(object sender, System.Web.UI.WebControls.CommandEventArgs e)
     {
-        Model_dt = (DataTable)my_c.GetTable("select * from " + ConfigurationSettings.AppSettings["Prefix"].ToString() + "Field where Model_id=" + qs_id("Model_id").ToString() + " order by u9,id");
-        DataTable Model_u = (DataTable)my_c.GetTable("select * from " + my_b.get_value("u1", "" + System.Configuration.ConfigurationSettings.AppSettings["Prefix"].ToString() + "Model", "where id=" + qs_id("Model_id").ToString()) + " ");
+        Model_dt = my_c.GetTable("select * from " + ConfigurationSettings.AppSettings["Prefix"].ToString() + "Field where Model_id=" + qs_id("Model_id").ToString() + " order by u9,id");
         string str = "";
         for (int i = 0; i < Model_dt.Rows.Count; i++)
         {
             if (Model_dt.Rows[i]["u6"].ToString()=="编辑器")
             {
-                TextBox txt = new TextBox();
-                txt = (TextBox)form1.FindControl(Model_dt.Rows[i]["u1"].ToString());
+                TextBox txt = (TextBox)form1.FindControl(Model_dt.Rows[i]["u1"].ToString());
                 str = my_b.c_string(txt.Text.ToString());
 
             }
@@ -612,8 +600,7 @@ public partial class admin_articles_add : System.Web.UI.Page
             {
                 if (Model_dt.Rows[i]["u6"].ToString() == "缩略图")
                 {
-                    TextBox txt = new TextBox();
-                    txt = (TextBox)form1.FindControl(Model_dt.Rows[i]["u1"].ToString());
+                    TextBox txt = (TextBox)form1.FindControl(Model_dt.Rows[i]["u1"].ToString());
                     txt.Text = my_b.get_images(str, 1);//获取第一张图片
                 }
             }
@@ -682,8 +669,6 @@ public partial class admin_articles_add : System.Web.UI.Page
             }
 
              DateTime Today = DateTime.Now;
-            Random random = new Random();
-            int num = Convert.ToInt32(random.Next(9000));
             string filename="";
 
 

@@ -79,9 +79,6 @@ public class admin_auto_table : Page {
     private DataTable dt = new DataTable();
     private DataTable dt2 = new DataTable();
 
-    public admin_auto_table() {
-    }
-
     protected void Page_Load(object sender, EventArgs e) {
         if (Page.IsPostBack) {
             return;

@@ -48,8 +48,7 @@ public partial class admin_set_content : System.Web.UI.Page, System.Web.SessionS
         DataTable dt = new DataTable();
         if (page > 1)
         {
-            int page2 = page - 1;
-            dt = my_c.GetTable("select top 100 * from " + System.Configuration.ConfigurationSettings.AppSettings["Prefix"].ToString() + "pic where PicUrl='' and id not in (select top " + (page2 * 100) + " id from " + System.Configuration.ConfigurationSettings.AppSettings["Prefix"].ToString() + "pic)");
+            dt = my_c.GetTable("select top 100 * from " + System.Configuration.ConfigurationSettings.AppSettings["Prefix"].ToString() + "pic where PicUrl='' and id not in (select top " + ((page - 1) * 100) + " id from " + System.Configuration.ConfigurationSettings.AppSettings["Prefix"].ToString() + "pic)");
         }
         else
         {
@@ -70,13 +69,12 @@ public partial class admin_set_content : System.Web.UI.Page, System.Web.SessionS
             Response.Flush();
         }
 
-        int page3 = page + 1;
         if (dt.Rows.Count == 0)
         {
             Response.Write("全部采集完成！");
             return;
         }
-        Response.Write("<script>window.location='err.aspx?err=此页采集成功，马上采集下一页！&errurl=" + my_b.tihuan("set_content.aspx?page=" + page3 + "", "&", "fzw123") + "'</script>");
+        Response.Write("<script>window.location='err.aspx?err=此页采集成功，马上采集下一页！&errurl=" + my_b.tihuan("set_content.aspx?page=" + (page + 1) + "", "&", "fzw123") + "'</script>");
     }
     protected void Button1_Click(object sender, System.EventArgs e)
     {

@@ -68,9 +68,6 @@ public partial class install_setup2 : System.Web.UI.Page, System.Web.SessionStat
     //测试access数据库能否连接
     public void access_set_conn(string path)
     {
-        OleDbDataAdapter da8 = new OleDbDataAdapter();
-        DataSet ds2 = new DataSet();
-
         OleDbConnection odbc3_conn = new OleDbConnection();
         string a8 = "provider=microsoft.jet.oledb.4.0;data source=" + HttpContext.Current.Request.PhysicalApplicationPath + path;
         odbc3_conn.ConnectionString = a8;
