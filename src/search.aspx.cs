@@ -46,31 +46,31 @@ public partial class search : System.Web.UI.Page
         {
             if(my_b.set_mode()=="伪静态")
             {
-                System.Text.RegularExpressions.Regex R = new System.Text.RegularExpressions.Regex("-", System.Text.RegularExpressions.RegexOptions.Singleline);
-                string[] S = R.Split(Request.QueryString.ToString());
+                System.Text.RegularExpressions.Regex re = new System.Text.RegularExpressions.Regex("-", System.Text.RegularExpressions.RegexOptions.Singleline);
+                string[] parts = re.Split(Request.QueryString.ToString());
 
-                if (S.Length > 1)
+                if (parts.Length > 1)
                 {
-                    string str4 = "";
-                    for (int i = 0; i + 1 < S.Length; i++)
+                    string conditions = "";
+                    for (int i = 0; i + 1 < parts.Length; i++)
                     {
 
-                        if (str4 == "")
+                        if (conditions == "")
                         {
-                            str4 = S[i].ToString() + "=" + S[i + 1].ToString();
+                            conditions = parts[i].ToString() + "=" + parts[i + 1].ToString();
 
                             i = i + 1;
                         }
                         else
                         {
-                            str4 = str4 + "&" + S[i].ToString() + "=" + S[i + 1].ToString();
+                            conditions = conditions + "&" + parts[i].ToString() + "=" + parts[i + 1].ToString();
 
                             i = i + 1;
 
                         }
                     }
 
-                    my_h.search = str4;
+                    my_h.search = conditions;
                     }
             }
             else

@@ -18,11 +18,11 @@ public class admin_K_Table : System.Web.UI.Page, System.Web.SessionState.IRequir
     }
     protected void Page_Load(object sender, System.EventArgs e) {
         if (!this.Page.IsPostBack) {
-            string a = "id>0";
-            string b = "1";
+            string search_sql = "id>0";
+            string page = "1";
             string kw = "";
             try {
-                b = Request.QueryString["page"].ToString();
+                page = Request.QueryString["page"].ToString();
             } catch {
             }
             try {
@@ -30,13 +30,13 @@ public class admin_K_Table : System.Web.UI.Page, System.Web.SessionState.IRequir
             } catch {
             }
             if (kw != "") {
-                a = "u1 like '%" + kw.Replace("'", "''") + "%'";
+                search_sql = "u1 like '%" + kw.Replace("'", "''") + "%'";
             }
             try {
                 key = Request.QueryString["key"].ToString();
             } catch {
             }
-            my_b.page_list(System.Configuration.ConfigurationSettings.AppSettings["Prefix"].ToString() + "key", a, "*", "order by id desc", 40, int.Parse(b), Repeater1, "K_Table.aspx?kw=" + Server.UrlEncode(kw) + "&page=$page$", Literal1);
+            my_b.page_list(System.Configuration.ConfigurationSettings.AppSettings["Prefix"].ToString() + "key", search_sql, "*", "order by id desc", 40, int.Parse(page), Repeater1, "K_Table.aspx?kw=" + Server.UrlEncode(kw) + "&page=$page$", Literal1);
         }
     }
     protected void Button1_Click(object sender, System.EventArgs e) {

@@ -36,17 +36,17 @@ public partial class admin_articles_add : System.Web.UI.Page
         return Regex.Replace(v, "[^0-9,]", "");
     }
 
-    public void set_html(string g1,string g2,string g3,string g4,string filepath)
+    public void set_html(string id,string folder,string classid,string table,string filepath)
     {
         if (my_b.set_mode() == "静态网站")
         {
             try
             {
-                DataTable sort_u = my_c.GetTable("select * from " + ConfigurationSettings.AppSettings["Prefix"].ToString() + "sort where id in (" + g3 + ")");
-                string filedir = g2;
+                DataTable sort_u = my_c.GetTable("select * from " + ConfigurationSettings.AppSettings["Prefix"].ToString() + "sort where id in (" + classid + ")");
+                string filedir = folder;
                 if (my_b.c_string(sort_u.Rows[0]["u6"].ToString())!="")
                 {
-                    System.IO.Directory.CreateDirectory(Server.MapPath(g2));
+                    System.IO.Directory.CreateDirectory(Server.MapPath(folder));
                     try
                     {
                         System.IO.Directory.CreateDirectory(Server.MapPath(filepath));
@@ -55,7 +55,7 @@ public partial class admin_articles_add : System.Web.UI.Page
                     {
                     }
                 }
-                my_h.set_content(File.ReadAllText(Server.MapPath("/template/" + ConfigurationSettings.AppSettings["template"].ToString() + "/" + sort_u.Rows[0]["u6"].ToString()), System.Text.Encoding.Default), g4, g1, filedir);
+                my_h.set_content(File.ReadAllText(Server.MapPath("/template/" + ConfigurationSettings.AppSettings["template"].ToString() + "/" + sort_u.Rows[0]["u6"].ToString()), System.Text.Encoding.Default), table, id, filedir);
             }
             catch
             {
@@ -107,10 +107,10 @@ public partial class admin_articles_add : System.Web.UI.Page
         else if (type == "编辑器")
         {
            
-            string picc_m = my_c.GetTable("select * from " + ConfigurationSettings.AppSettings["Prefix"].ToString() + "sort where id=" + qs_id("classid") + "").Rows[0]["u10"].ToString();
+            string pic_size = my_c.GetTable("select * from " + ConfigurationSettings.AppSettings["Prefix"].ToString() + "sort where id=" + qs_id("classid") + "").Rows[0]["u10"].ToString();
             c.Controls.Add(new LiteralControl("<input type=\"checkbox\" name=\"che_a1\" id=\"che_a1\"  checked=\"checked\" onclick=\"set_lable('远程抓图')\"/>远程抓图"));
             Label1.Text = "远程抓图";
-            c.Controls.Add(new LiteralControl("<input type=\"checkbox\" name=\"che_a2\" id=\"che_a2\"  checked=\"checked\" onclick=\"set_lable('自动改变图片大小')\"/>自动改变图片大小（" + picc_m + "）"));
+            c.Controls.Add(new LiteralControl("<input type=\"checkbox\" name=\"che_a2\" id=\"che_a2\"  checked=\"checked\" onclick=\"set_lable('自动改变图片大小')\"/>自动改变图片大小（" + pic_size + "）"));
             Label1.Text = Label1.Text+"自动改变图片大小";
             TextBox txt = new TextBox();
             txt.ID = id;
@@ -249,10 +249,10 @@ public partial class admin_articles_add : System.Web.UI.Page
         }
         else if (type == "编辑器")
         {
-            string picc_m= my_c.GetTable("select * from " + ConfigurationSettings.AppSettings["Prefix"].ToString() + "sort where id=" + qs_id("classid") + "").Rows[0]["u10"].ToString();
+            string pic_size= my_c.GetTable("select * from " + ConfigurationSettings.AppSettings["Prefix"].ToString() + "sort where id=" + qs_id("classid") + "").Rows[0]["u10"].ToString();
             c.Controls.Add(new LiteralControl("<input type=\"checkbox\" name=\"che_a1\" id=\"che_a1\"  checked=\"checked\" onclick=\"set_lable('远程抓图')\"/>远程抓图"));
             Label1.Text = "远程抓图";
-            c.Controls.Add(new LiteralControl("<input type=\"checkbox\" name=\"che_a2\" id=\"che_a2\"  checked=\"checked\" onclick=\"set_lable('自动改变图片大小')\"/>自动改变图片大小（" + picc_m + "）"));
+            c.Controls.Add(new LiteralControl("<input type=\"checkbox\" name=\"che_a2\" id=\"che_a2\"  checked=\"checked\" onclick=\"set_lable('自动改变图片大小')\"/>自动改变图片大小（" + pic_size + "）"));
             Label1.Text = Label1.Text+"自动改变图片大小";
             TextBox txt = new TextBox();
             txt.ID = id;
@@ -409,7 +409,7 @@ public partial class admin_articles_add : System.Web.UI.Page
         }
         else if (type == "编辑器")
         {
-            string picc_m= my_c.GetTable("select * from " + ConfigurationSettings.AppSettings["Prefix"].ToString() + "sort where id=" + qs_id("classid") + "").Rows[0]["u10"].ToString();
+            string pic_size= my_c.GetTable("select * from " + ConfigurationSettings.AppSettings["Prefix"].ToString() + "sort where id=" + qs_id("classid") + "").Rows[0]["u10"].ToString();
             TextBox txt = (TextBox)form1.FindControl(id);
             string t=my_b.c_string(txt.Text.ToString());//得到html编辑器的代码；
             if (Label1.Text.IndexOf("远程抓图") > -1)
@@ -419,7 +419,7 @@ public partial class admin_articles_add : System.Web.UI.Page
             }
             if (Label1.Text.IndexOf("自动改变图片大小") > -1)
             {
-                t = my_b.set_pic_size(t, picc_m);
+                t = my_b.set_pic_size(t, pic_size);
             }
             return "'" +my_b.c_string(t)+ "'";
         }
@@ -515,8 +515,8 @@ public partial class admin_articles_add : System.Web.UI.Page
         }
         else if (type == "del")
         {
-            string ss = my_b.get_value("u1", "" + System.Configuration.ConfigurationSettings.AppSettings["Prefix"].ToString() + "Model", "where id=" + qs_id("Model_id").ToString());
-            DataTable sd = my_c.GetTable("select * from " + ss + " where id in (" + qs_id("id").ToString() + ")");
+            string table_name = my_b.get_value("u1", "" + System.Configuration.ConfigurationSettings.AppSettings["Prefix"].ToString() + "Model", "where id=" + qs_id("Model_id").ToString());
+            DataTable sd = my_c.GetTable("select * from " + table_name + " where id in (" + qs_id("id").ToString() + ")");
             for (int i = 0; i < sd.Rows.Count; i++)
             {
                 //删除文字中的图片数据。
@@ -539,7 +539,7 @@ public partial class admin_articles_add : System.Web.UI.Page
 
                 }
                 my_b.del_pic(sd.Rows[i]["Filepath"].ToString() + sd.Rows[i]["id"].ToString() + ".html");//删除html文 件；
-                my_c.genxin("delete from " + ss + " where id=" + sd.Rows[i]["id"].ToString());//删除数据库记录
+                my_c.genxin("delete from " + table_name + " where id=" + sd.Rows[i]["id"].ToString());//删除数据库记录
             }
             Response.Redirect("err.aspx?err=删除信息成功！马上跳转到信息列表页面！&errurl=" + my_b.tihuan("articles.aspx?classid=" + Request.QueryString["classid"].ToString() + "&Model_id=" + Request.QueryString["Model_id"].ToString() + "", "&", "fzw123") + "");
         }
@@ -571,10 +571,10 @@ public partial class admin_articles_add : System.Web.UI.Page
                 }
             }
         }
-        Button ss2 = (Button)form1.FindControl("tqtp");
+        Button b = (Button)form1.FindControl("tqtp");
         try
         {
-            ss2.Command += new CommandEventHandler(On_Button);
+            b.Command += new CommandEventHandler(On_Button);
         }
         catch
         {
@@ -619,52 +619,52 @@ public partial class admin_articles_add : System.Web.UI.Page
 
         if (type == "edit")
         {
-            string idc = "update " + my_b.get_value("u1", "" + System.Configuration.ConfigurationSettings.AppSettings["Prefix"].ToString() + "Model", "where id=" + qs_id("Model_id").ToString() + "") + " set ";
+            string sql = "update " + my_b.get_value("u1", "" + System.Configuration.ConfigurationSettings.AppSettings["Prefix"].ToString() + "Model", "where id=" + qs_id("Model_id").ToString() + "") + " set ";
             for (int i = 0; i < Model_dt.Rows.Count; i++)
             {
                 if (i == 0)
                 {
-                    idc = idc + Model_dt.Rows[i]["u1"].ToString() + "=" + get_kj(Table1, Model_dt.Rows[i]["u6"].ToString(), Model_dt.Rows[i]["u1"].ToString()) + "";
+                    sql = sql + Model_dt.Rows[i]["u1"].ToString() + "=" + get_kj(Table1, Model_dt.Rows[i]["u6"].ToString(), Model_dt.Rows[i]["u1"].ToString()) + "";
                 }
                 else
                 {
-                    idc = idc + "," + Model_dt.Rows[i]["u1"].ToString() + "=" + get_kj(Table1, Model_dt.Rows[i]["u6"].ToString(), Model_dt.Rows[i]["u1"].ToString()) + "";
+                    sql = sql + "," + Model_dt.Rows[i]["u1"].ToString() + "=" + get_kj(Table1, Model_dt.Rows[i]["u6"].ToString(), Model_dt.Rows[i]["u1"].ToString()) + "";
                 }
             }
-            idc = idc + " where id=" + qs_id("id").ToString();
+            sql = sql + " where id=" + qs_id("id").ToString();
             string online_url = my_c.GetTable("select filepath from " + my_b.get_value("u1", "" + System.Configuration.ConfigurationSettings.AppSettings["Prefix"].ToString() + "Model", "where id=" + qs_id("Model_id").ToString() + "") + " where id=" + qs_id("id").ToString()).Rows[0]["filepath"].ToString();
-            my_c.genxin(idc);
+            my_c.genxin(sql);
             set_html(qs_id("id").ToString(), online_url, qs_id("classid").ToString(), my_b.get_value("u1", "" + System.Configuration.ConfigurationSettings.AppSettings["Prefix"].ToString() + "Model", "where id=" + qs_id("Model_id").ToString() + ""), online_url);
             Response.Redirect("err.aspx?err=修改信息成功！马上跳转到信息列表页面！&errurl=" + my_b.tihuan("articles.aspx?classid=" + Request.QueryString["classid"].ToString() + "&Model_id=" + Request.QueryString["Model_id"].ToString() + "", "&", "fzw123"));
 
         }
         else
         {
-            string idc = "insert into " + my_b.get_value("u1", "" + System.Configuration.ConfigurationSettings.AppSettings["Prefix"].ToString() + "Model", "where id=" + qs_id("Model_id").ToString() + "") + " ";
+            string sql = "insert into " + my_b.get_value("u1", "" + System.Configuration.ConfigurationSettings.AppSettings["Prefix"].ToString() + "Model", "where id=" + qs_id("Model_id").ToString() + "") + " ";
 
 
-            idc = idc + "(";
+            sql = sql + "(";
             for (int i = 0; i < Model_dt.Rows.Count; i++)
             {
                 if (i == 0)
                 {
-                    idc = idc + Model_dt.Rows[i]["u1"].ToString() + "";
+                    sql = sql + Model_dt.Rows[i]["u1"].ToString() + "";
                 }
                 else
                 {
-                    idc = idc + "," + Model_dt.Rows[i]["u1"].ToString() + "";
+                    sql = sql + "," + Model_dt.Rows[i]["u1"].ToString() + "";
                 }
             }
-            idc = idc + ",classid,Filepath) values (";
+            sql = sql + ",classid,Filepath) values (";
             for (int i = 0; i < Model_dt.Rows.Count; i++)
             {
                 if (i == 0)
                 {
-                    idc = idc + get_kj(Table1, Model_dt.Rows[i]["u6"].ToString(), Model_dt.Rows[i]["u1"].ToString());
+                    sql = sql + get_kj(Table1, Model_dt.Rows[i]["u6"].ToString(), Model_dt.Rows[i]["u1"].ToString());
                 }
                 else
                 {
-                    idc = idc + "," + get_kj(Table1, Model_dt.Rows[i]["u6"].ToString(), Model_dt.Rows[i]["u1"].ToString());
+                    sql = sql + "," + get_kj(Table1, Model_dt.Rows[i]["u6"].ToString(), Model_dt.Rows[i]["u1"].ToString());
                 }
             }
 
@@ -676,9 +676,9 @@ public partial class admin_articles_add : System.Web.UI.Page
            
             filename = my_b.get_value("u7", "" + System.Configuration.ConfigurationSettings.AppSettings["Prefix"].ToString() + "sort", "where id=" + qs_id("classid").ToString() + "") + Today.Year + "" + Today.Month + "" + Today.Day + "" + "/";///上传路径文件名
 
-            idc = idc + "," + qs_id("classid").ToString() + ",'" + filename + "')";
+            sql = sql + "," + qs_id("classid").ToString() + ",'" + filename + "')";
            
-            my_c.genxin(idc);
+            my_c.genxin(sql);
 
             string guding_id = my_c.GetTable("select max(id) as id from " + my_b.get_value("u1", "" + System.Configuration.ConfigurationSettings.AppSettings["Prefix"].ToString() + "Model", "where id=" + qs_id("Model_id").ToString() + "") + "").Rows[0]["id"].ToString();
 

@@ -19,30 +19,30 @@ public partial class admin_set_movie : System.Web.UI.Page
     {
         if (!Page.IsPostBack)
         {
-            System.Data.DataTable top = my_c.GetTable("select * from " + System.Configuration.ConfigurationSettings.AppSettings["Prefix"].ToString() + "movie where u4 is null order by id");
-            for (int ii = 0; ii < top.Rows.Count; ii++)
+            System.Data.DataTable movies = my_c.GetTable("select * from " + System.Configuration.ConfigurationSettings.AppSettings["Prefix"].ToString() + "movie where u4 is null order by id");
+            for (int ii = 0; ii < movies.Rows.Count; ii++)
             {
-                string s_d = "";
+                string links = "";
                 Regex re = new Regex("WORD-WRAP: break-word.*?rmvb", RegexOptions.Singleline);
-                MatchCollection mc = re.Matches(top.Rows[ii]["u3"].ToString());
+                MatchCollection mc = re.Matches(movies.Rows[ii]["u3"].ToString());
                 foreach (Match ss in mc)
                 {
                     Regex re1 = new Regex("http://.*?rmvb|ftp://.*?rmvb", RegexOptions.Singleline);
                     MatchCollection mmc1 = re1.Matches(ss.ToString());
                     foreach (Match m in mmc1)
                     {
-                        if (s_d.IndexOf(m.ToString()) == -1)
+                        if (links.IndexOf(m.ToString()) == -1)
                         {
-                            if (s_d == "")
-                            { s_d = m.ToString(); }
+                            if (links == "")
+                            { links = m.ToString(); }
                             else
-                            { s_d += "{fzw:file}" + m.ToString(); }
+                            { links += "{fzw:file}" + m.ToString(); }
                         }
                     }
                 }
                 try
                 {
-                    my_c.genxin("update " + System.Configuration.ConfigurationSettings.AppSettings["Prefix"].ToString() + "movie set u4='" + s_d.Replace("'", "''") + "', u5='" + my_b.pinyin(top.Rows[ii]["u1"].ToString(), 1).Replace("'", "''") + "' where id=" + top.Rows[ii]["id"].ToString() + "");
+                    my_c.genxin("update " + System.Configuration.ConfigurationSettings.AppSettings["Prefix"].ToString() + "movie set u4='" + links.Replace("'", "''") + "', u5='" + my_b.pinyin(movies.Rows[ii]["u1"].ToString(), 1).Replace("'", "''") + "' where id=" + movies.Rows[ii]["id"].ToString() + "");
                     Response.Write(ii + "行完成<br>");
                     Response.Flush();
                 }

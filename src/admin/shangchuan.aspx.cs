@@ -75,19 +75,19 @@ public partial class admin_shangchuan : System.Web.UI.Page
             Literal1.Text = "文件类型不正确";
             return;
         }
-        string u = dt.Rows[0][Extension].ToString();
-        string nc = my_b.shangchuang(FileUpload1, u);
-        if (nc == "1")
+        string kinds = dt.Rows[0][Extension].ToString();
+        string path = my_b.shangchuang(FileUpload1, kinds);
+        if (path == "1")
         {
             Literal1.Text = "文件类型不正确";
         }
-        else if (nc == "2")
+        else if (path == "2")
         {
             Literal1.Text = "文件太大或者不存在";
         }
         else
         {
-            Response.Write("<script language='javascript'>window.opener.document.all('" + HttpUtility.JavaScriptStringEncode(Request.QueryString["editname"].ToString()) + "').value='" + HttpUtility.JavaScriptStringEncode(nc) + "';alert('上传成功');window.close();</script>");
+            Response.Write("<script language='javascript'>window.opener.document.all('" + HttpUtility.JavaScriptStringEncode(Request.QueryString["editname"].ToString()) + "').value='" + HttpUtility.JavaScriptStringEncode(path) + "';alert('上传成功');window.close();</script>");
         }
     }
 }

@@ -219,7 +219,7 @@ public partial class Execution : System.Web.UI.Page
                     query_sql += " and " + my_field.Rows[i]["u1"].ToString() + "=" + this.get_kj(my_field.Rows[i]["u6"].ToString(), my_field.Rows[i]["u1"].ToString()) + "";
                 }
             }
-            DataTable test = my_c.GetTable(query_sql);//提交数据;
+            DataTable user_dt = my_c.GetTable(query_sql);//提交数据;
             string tip_string = "登陆成功，正在跳转会员主页!";
             try
             {
@@ -236,7 +236,7 @@ public partial class Execution : System.Web.UI.Page
             catch
             { }
 
-            if (test.Rows.Count > 0)
+            if (user_dt.Rows.Count > 0)
             {
                 my_b.c_cookie(cookie_1, "user_id");
                 my_b.c_cookie(cookie_2, "user_pwd");
@@ -250,25 +250,25 @@ public partial class Execution : System.Web.UI.Page
             }
         }
     }
-    public string user_sql(string quer_string)//分析queryString
+    public string user_sql(string query_string)//分析queryString
     {
         string sql_string = "";
-        string[] query = quer_string.Split('&');
+        string[] query = query_string.Split('&');
         for (int i = 0; i < query.Length; i++)
         {
             //排除不需要的sql语句 排除的图片x=axxx&y=axxx 和非数据库字段
             if (!System.Text.RegularExpressions.Regex.IsMatch(query[i].ToString(), "^([^=]*\\.)?[xy]="))
             {
-                string[] my_new_sql = query[i].ToString().Split('=');//分析等号和等号之前的值为字段名
-                if (HttpUtility.UrlDecode(my_new_sql[1]) != "")
+                string[] name_value = query[i].ToString().Split('=');//分析等号和等号之前的值为字段名
+                if (HttpUtility.UrlDecode(name_value[1]) != "")
                 {
                     if (sql_string == "")
                     {
-                        sql_string = "u1='" + my_new_sql[0].Replace("'", "''") + "'";
+                        sql_string = "u1='" + name_value[0].Replace("'", "''") + "'";
                     }
                     else
                     {
-                        sql_string = sql_string + " or u1='" + my_new_sql[0].Replace("'", "''") + "'";
+                        sql_string = sql_string + " or u1='" + name_value[0].Replace("'", "''") + "'";
                     }
                 }
             }

@@ -23,15 +23,15 @@ public partial class install_setup2 : System.Web.UI.Page, System.Web.SessionStat
     my_conn my_c = new my_conn();
 
     //写入配置文件
-    public void set_xml(string key1, string key2)
+    public void set_xml(string key, string value)
     {
         XmlDocument xDoc = new XmlDocument();
         string fn = HttpContext.Current.Request.PhysicalApplicationPath + "web.config";
         string x = "/configuration/appSettings/add[@key='?']";
         xDoc.Load(fn);
 
-        XmlNode find_xml = xDoc.SelectSingleNode(x.Replace("?", key1));
-        find_xml.Attributes["value"].InnerText = key2;
+        XmlNode find_xml = xDoc.SelectSingleNode(x.Replace("?", key));
+        find_xml.Attributes["value"].InnerText = value;
 
         xDoc.Save(fn);
     }
@@ -68,12 +68,12 @@ public partial class install_setup2 : System.Web.UI.Page, System.Web.SessionStat
     //测试access数据库能否连接
     public void access_set_conn(string path)
     {
-        OleDbConnection odbc3_conn = new OleDbConnection();
-        string a8 = "provider=microsoft.jet.oledb.4.0;data source=" + HttpContext.Current.Request.PhysicalApplicationPath + path;
-        odbc3_conn.ConnectionString = a8;
-        odbc3_conn.Open();
+        OleDbConnection my_conn = new OleDbConnection();
+        string str_conn = "provider=microsoft.jet.oledb.4.0;data source=" + HttpContext.Current.Request.PhysicalApplicationPath + path;
+        my_conn.ConnectionString = str_conn;
+        my_conn.Open();
 
-        odbc3_conn.Close();
+        my_conn.Close();
     }
 
     protected void Page_Load(object sender, EventArgs e)

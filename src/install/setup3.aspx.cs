@@ -12,7 +12,7 @@ public partial class install_setup3 : System.Web.UI.Page
 {
     my_basic my_b = new my_basic();
     my_conn my_c = new my_conn();
-    public void set_xml(string otag, string ntag)
+    public void set_xml(string key, string value)
     {
         XmlDocument xmldoc = new XmlDocument();
         xmldoc.XmlResolver = null;
@@ -20,8 +20,8 @@ public partial class install_setup3 : System.Web.UI.Page
         string sPath = "/configuration/appSettings/add[@key='?']";
 
         xmldoc.Load(strFile);
-        XmlNode xnode = xmldoc.SelectSingleNode(sPath.Replace("?", otag));
-        xnode.Attributes["value"].InnerText = ntag;
+        XmlNode xnode = xmldoc.SelectSingleNode(sPath.Replace("?", key));
+        xnode.Attributes["value"].InnerText = value;
 
         xmldoc.Save(strFile);
     
